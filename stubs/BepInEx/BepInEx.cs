@@ -1,4 +1,4 @@
-// Stand-in for the BepInEx loader and its Resonite shim: only what the plug-in calls. BasePlugin's
+// Stand-in for the mod loader and its shim: only what the plug-in calls. BasePlugin's
 // constructor does the loader's part; ConfigFile reads the plug-in's .cfg file ([Section], Key = Value, # comments).
 using System;
 using System.Collections.Generic;
